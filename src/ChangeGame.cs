@@ -1,4 +1,5 @@
 using System;
+using System.Drawing;
 using System.Windows.Forms;
 
 public partial class MemGameMainForm : Form
@@ -15,6 +16,66 @@ public partial class MemGameMainForm : Form
         NumericUpDown numXTCntl;
 
         NumericUpDown numYTCntl;
+
+        public ChangeGame(int numXT, int numYT)
+        {
+            Label numXTLabel = new Label();
+
+            Label numYTLabel = new Label();
+
+            Button restartButton = new Button();
+
+            Button cancelButton = new Button();
+
+            // only the restart button clears it
+            canceled_ = true;
+
+            Text = "Change Game";
+
+            FormBorderStyle = FormBorderStyle.FixedDialog;
+
+            ClientSize = new Size(250, 110);
+
+            numXTLabel.Text = "Columns:";
+
+            numXTLabel.Location = new Point(10, 12);
+
+            numYTLabel.Text = "Rows:";
+
+            numYTLabel.Location = new Point(10, 42);
+
+            // a side below 2 can leave no pair
+            numXTCntl = new NumericUpDown();
+
+            numXTCntl.Minimum = 2;
+
+            numXTCntl.Value = numXT;
+
+            numXTCntl.Location = new Point(120, 10);
+
+            numYTCntl = new NumericUpDown();
+
+            numYTCntl.Minimum = 2;
+
+            numYTCntl.Value = numYT;
+
+            numYTCntl.Location = new Point(120, 40);
+
+            restartButton.Text = "Restart";
+
+            restartButton.Location = new Point(10, 75);
+
+            restartButton.Click += new EventHandler(restartGameClicked);
+
+            cancelButton.Text = "Cancel";
+
+            cancelButton.Location = new Point(120, 75);
+
+            cancelButton.Click += new EventHandler(cancelClicked);
+
+            Controls.AddRange(new Control[] { numXTLabel, numXTCntl, numYTLabel, numYTCntl, restartButton, cancelButton });
+        }
+
         private void cancelClicked(Object pSender, EventArgs pArgs)
         {
             Close();

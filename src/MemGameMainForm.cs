@@ -48,6 +48,40 @@ public partial class MemGameMainForm : Form
 
 
 
+    public MemGameMainForm()
+    {
+        MainMenu mainMenu = new MainMenu();
+
+        MenuItem gameMenu = mainMenu.MenuItems.Add("&Game");
+
+        gameMenu.MenuItems.Add("&Restart", new EventHandler(actRestartGameMenuItem));
+
+        gameMenu.MenuItems.Add("&Change Game...", new EventHandler(actChangeGameMenuItem));
+
+        gameMenu.MenuItems.Add("E&xit", new EventHandler(actExit));
+
+        MenuItem helpMenu = mainMenu.MenuItems.Add("&Help");
+
+        helpMenu.MenuItems.Add("&About...", new EventHandler(actAboutMenuItem));
+
+        Text = "Memory Game";
+
+        // cleared tiles and the restart erase use brush[0], so the background matches it
+        BackColor = Color.Pink;
+
+        // the menu sits above the client area, so the label and the board stay clear of it
+        Menu = mainMenu;
+
+        setupGraphics();
+
+        // long state texts stay readable
+        mainLabel.AutoSize = true;
+
+        Paint += new PaintEventHandler(paintForm);
+
+        MouseDown += new MouseEventHandler(clickMe);
+    }
+
     // ---------------------- callback functions ------------------------
 
     private void actAboutMenuItem(Object pSender, EventArgs pArgs)
@@ -96,6 +130,25 @@ public partial class MemGameMainForm : Form
         labelForState();
     }
 
+    public void labelForState()
+    {
+        if (gameState == GameState.PICK_FIRST_TILE)
+        {
+            mainLabel.Text = "Pick a tile";
+        }
+        else if (gameState == GameState.PICK_SECOND_TILE)
+        {
+            mainLabel.Text = "Pick a second tile";
+        }
+        else if (gameState == GameState.LOOK_AT_PICKS)
+        {
+            mainLabel.Text = "Click anywhere to go on";
+        }
+        else
+        {
+            mainLabel.Text = "Game over: play again?";
+        }
+    }
 
 
     public void startOrRestart(int numXT, int numYT)
@@ -938,6 +991,24 @@ public partial class MemGameMainForm : Form
         public bool allCleared()
         {
             return numNotCleared == 0;
+        }
+
+        public unsafe void cover(ref Point tileCoord)
+        {
+            *(int*)((nint)tileStatus + tileLoc(ref tileCoord) * sizeof(int)) |= 1 << 12;
+        }
+
+        public unsafe void uncover(ref Point tileCoord)
+        {
+            *(int*)((nint)tileStatus + tileLoc(ref tileCoord) * sizeof(int)) &= ~(1 << 12);
+        }
+
+        // frees the tile buffer; called before a new layout replaces this one
+        public unsafe void __dtor()
+        {
+            Module.delete(tileStatus);
+
+            tileStatus = null;
         }
     }
 }

@@ -1,18 +1,37 @@
+using System;
+using System.Runtime.InteropServices;
 using System.Windows.Forms;
 
 internal class Module
 {
-    extern public static unsafe void delete(void* p0);
+    public static unsafe void delete(void* p0)
+    {
+        Marshal.FreeHGlobal((IntPtr)p0);
+    }
 
     /// <summary>
     /// Raw allocation of p0 bytes used for tile storage; paired with delete.
     /// </summary>
-    extern public static unsafe void* @new(uint p0);
+    public static unsafe void* @new(uint p0)
+    {
+        return (void*)Marshal.AllocHGlobal((int)p0);
+    }
 
-    extern public static uint _WinMainCRTStartup();
+    public static uint _WinMainCRTStartup()
+    {
+        WinMain();
+
+        return 0;
+    }
 
     public static void WinMain()
     {
         Application.Run(new MemGameMainForm());
+    }
+
+    [STAThread]
+    public static int Main()
+    {
+        return (int)_WinMainCRTStartup();
     }
 }
