@@ -125,6 +125,34 @@ public partial class MemGameMainForm : Form
     }
     private class AboutBox : Form
     {
+        public AboutBox()
+        {
+            Label nameLabel = new Label();
+
+            Button okButton = new Button();
+
+            Text = "About Memory Game";
+
+            FormBorderStyle = FormBorderStyle.FixedDialog;
+
+            ClientSize = new Size(220, 90);
+
+            nameLabel.Text = "Memory Game";
+
+            nameLabel.AutoSize = true;
+
+            nameLabel.Location = new Point(10, 15);
+
+            okButton.Text = "OK";
+
+            okButton.Location = new Point(135, 55);
+
+            okButton.Click += new EventHandler(okClicked);
+
+            AcceptButton = okButton;
+
+            Controls.AddRange(new Control[] { nameLabel, okButton });
+        }
 
         private void okClicked(Object pSender, EventArgs pArgs)
         {

@@ -271,6 +271,28 @@ public class GameTests
             Assert.False(form.layout.isCovered(ref tile));
         }
     }
+
+    [Fact]
+    public void aboutShowsBoxAndOkClosesIt()
+    {
+        using (MemGameMainForm form = startGame())
+        {
+            bool named = false;
+
+            answerDialog("About Memory Game", box =>
+            {
+                named = box.Controls.OfType<Label>().Any(l => l.Text.Contains("Memory Game"));
+
+                ((Button)box.AcceptButton).PerformClick();
+            });
+
+            form.Menu.MenuItems[1].MenuItems[0].PerformClick();
+
+            Assert.True(named);
+
+            Assert.DoesNotContain(Application.OpenForms.Cast<Form>(), f => f.Text == "About Memory Game");
+        }
+    }
 }
 
 public class RuleTests
