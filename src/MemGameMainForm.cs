@@ -1007,8 +1007,6 @@ public partial class MemGameMainForm : Form
         public unsafe void __dtor()
         {
             Module.delete(tileStatus);
-
-            tileStatus = null;
         }
     }
 }
