@@ -27,7 +27,7 @@ public class GameTests
     }
 
     // the tile's colour whether covered or not
-    static unsafe int colourOf(MemGameMainForm.TileLayout layout, Point tile)
+    internal static unsafe int colourOf(MemGameMainForm.TileLayout layout, Point tile)
     {
         return layout.tileStatus[layout.tileLoc(ref tile)] & ~(1 << 12);
     }
@@ -315,9 +315,7 @@ public class RuleTests
 
                 Assert.True(layout.isCovered(ref t));
 
-                layout.uncover(ref t);
-
-                counts[layout.colorNum(ref t)]++;
+                counts[GameTests.colourOf(layout, t)]++;
             }
         }
 
