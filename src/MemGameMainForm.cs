@@ -871,7 +871,7 @@ public partial class MemGameMainForm : Form
                 numTiles = numTiles - 1;
 
                 // no tile in last tile position (to speed clearing)
-                *(int*)((nint)tileStatus + numTiles * sizeof(int)) = 0;
+                tileStatus[numTiles] = 0;
             }
 
             numNotCleared = numTiles;
@@ -893,7 +893,7 @@ public partial class MemGameMainForm : Form
 
             for (i = 0; i < numTiles; i++)
             {
-                *(int*)((nint)tileCoordsInRandomOrder + i * sizeof(int)) = i;
+                tileCoordsInRandomOrder[i] = i;
             }
 
             // now choose random positions team them and assign colors
@@ -910,13 +910,13 @@ public partial class MemGameMainForm : Form
 
                 numTiles = numTiles - 1;
 
-                int position = *(int*)((nint)tileCoordsInRandomOrder + i * sizeof(int));
+                int position = tileCoordsInRandomOrder[i];
 
-                *(int*)((nint)tileCoordsInRandomOrder + i * sizeof(int)) = *(int*)((nint)tileCoordsInRandomOrder + numTiles * sizeof(int));
+                tileCoordsInRandomOrder[i] = tileCoordsInRandomOrder[numTiles];
 
                 // assign a pair of positions the current color
 
-                *(int*)((nint)tileStatus + position * sizeof(int)) = color | (1 << 12);
+                tileStatus[position] = color | (1 << 12);
 
                 // After the decrement, an even count means two positions got this colour, so the
                 // next pair gets a new one; colours wrap so more than eight pairs reuse them.
@@ -949,7 +949,7 @@ public partial class MemGameMainForm : Form
         {
             // Covered tiles report 1 (the black brush) whatever their colour; uncovered ones
             // return 2..9 and cleared ones 0, so the result is always a valid brush index.
-            int i = *(int*)((nint)tileStatus + tileLoc(ref tileCoord) * sizeof(int));
+            int i = tileStatus[tileLoc(ref tileCoord)];
 
             // test for covered
             if ((i & (1 << 12)) != 0)
@@ -963,7 +963,7 @@ public partial class MemGameMainForm : Form
 
         public unsafe void clear(ref Point tileCoord)
         {
-            int* t = (int*)((nint)tileStatus + tileLoc(ref tileCoord) * sizeof(int));
+            int* t = tileStatus + tileLoc(ref tileCoord);
 
             // check for value of 0
             if (*t != 0)
@@ -979,13 +979,12 @@ public partial class MemGameMainForm : Form
         public unsafe bool isCovered(ref Point tileCoord)
         {
             // test for covered
-            return (*(int*)((nint)tileStatus + tileLoc(ref tileCoord) * sizeof(int)) &
-                     (1 << 12)) != 0;
+            return (tileStatus[tileLoc(ref tileCoord)] & (1 << 12)) != 0;
         }
 
         public unsafe bool isCleared(ref Point tileCoord)
         {
-            return *(int*)((nint)tileStatus + tileLoc(ref tileCoord) * sizeof(int)) == 0;
+            return tileStatus[tileLoc(ref tileCoord)] == 0;
         }
 
         public bool allCleared()
@@ -995,12 +994,12 @@ public partial class MemGameMainForm : Form
 
         public unsafe void cover(ref Point tileCoord)
         {
-            *(int*)((nint)tileStatus + tileLoc(ref tileCoord) * sizeof(int)) |= 1 << 12;
+            tileStatus[tileLoc(ref tileCoord)] |= 1 << 12;
         }
 
         public unsafe void uncover(ref Point tileCoord)
         {
-            *(int*)((nint)tileStatus + tileLoc(ref tileCoord) * sizeof(int)) &= ~(1 << 12);
+            tileStatus[tileLoc(ref tileCoord)] &= ~(1 << 12);
         }
 
         // frees the tile buffer; called before a new layout replaces this one
