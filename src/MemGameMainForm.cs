@@ -206,7 +206,7 @@ public partial class MemGameMainForm : Form
         {
             // setup scrollbars
 
-            Size scrollMinSize = default(Size);
+            Size scrollMinSize;
 
             // Scroll size covers every tile plus its trailing separator. E.g. 7x6 tiles: 10+7*60 =
             // 430 wide, 40+6*60 = 400 high.
@@ -343,8 +343,6 @@ public partial class MemGameMainForm : Form
         // ---------- main label ----------------------
         // this label explains what user to do to play game
 
-        mainLabel = null; // temporary
-
         mainLabel = new Label();
 
         mainLabel.Location = new Point(10, 10);
@@ -404,8 +402,6 @@ public partial class MemGameMainForm : Form
         Point newLoc;
         Point newEndPt;
         Size sizeR;
-        Size s1;
-        Size s2;
 
         scrollPosition = AutoScrollPosition;
 
@@ -449,9 +445,7 @@ public partial class MemGameMainForm : Form
             // non ok rectangle -> set size temporarily to
             // 0 and return trivial rectangle
             // location of frame is useless
-            s1 = new Size(0, 0);
-
-            r.Size = s1;
+            r.Size = new Size(0, 0);
 
             return false;
         }
@@ -459,9 +453,7 @@ public partial class MemGameMainForm : Form
         // ok rectangle
         r.Location = newLoc;
 
-        s2 = new Size(newEndPt.X - newLoc.X, newEndPt.Y - newLoc.Y);
-
-        r.Size = s2;
+        r.Size = new Size(newEndPt.X - newLoc.X, newEndPt.Y - newLoc.Y);
 
         return true;
     }
@@ -485,9 +477,7 @@ public partial class MemGameMainForm : Form
         r.Location = upperLeftOfTile;
         r.Size = tileSize;
 
-        bool retVal = adjustRectangle(ref r);
-
-        return retVal;
+        return adjustRectangle(ref r);
     }
 
     public void paintForm(Object pSender, PaintEventArgs pe)
@@ -500,10 +490,6 @@ public partial class MemGameMainForm : Form
 
         int maxY;
 
-        int row;
-
-        int col;
-
         Graphics g = null;
 
         if (gameState == GameState.GAME_OVER)
@@ -514,9 +500,7 @@ public partial class MemGameMainForm : Form
         {
 
             Point tl;
-            Point tr;
             Rectangle clientRectangle;
-            Rectangle coveredRectangle;
             Point topLeft = default(Point);
             Point bottomRight = default(Point);
             Point tileCoord = default(Point);
@@ -533,17 +517,13 @@ public partial class MemGameMainForm : Form
             // tile; e.g. scrolled 100 down with the board at y=40 gives minY 60.
             minY = -tl.Y - upperLeftOfUpperLeftTile.Y;
 
-            tr = AutoScrollPosition;
-
-            minX = -tr.X - upperLeftOfUpperLeftTile.X;
+            minX = -tl.X - upperLeftOfUpperLeftTile.X;
 
             clientRectangle = ClientRectangle;
 
             maxY = minY + clientRectangle.Height - 1;
 
-            coveredRectangle = ClientRectangle;
-
-            maxX = minX + coveredRectangle.Width - 1;
+            maxX = minX + clientRectangle.Width - 1;
 
             if (maxY < 0 || maxX < 0)
             {
@@ -622,14 +602,11 @@ public partial class MemGameMainForm : Form
     {
         int rem1;
         int rem2;
-        Point p;
         Size s;
 
         s = new Size(upperLeftOfUpperLeftTile);
 
-        p = click - s;
-
-        click = p;
+        click = click - s;
 
         if (click.X >= 0 && click.Y >= 0)
         {
@@ -666,15 +643,11 @@ public partial class MemGameMainForm : Form
             return;
         }
 
-        Point tmp;
-
         Point p;
 
         Rectangle r = default(Rectangle);
 
         Point tileCoord = default(Point);
-
-        Point newC;
 
         Size s;
 
@@ -682,11 +655,7 @@ public partial class MemGameMainForm : Form
         // into a position on the whole board.
         s = new Size(AutoScrollPosition);
 
-        newC = new Point(pe.X, pe.Y);
-
-        p = newC - s;
-
-        tmp = p;
+        p = pe.Location - s;
 
         g = CreateGraphics();
 
@@ -741,13 +710,9 @@ public partial class MemGameMainForm : Form
             {
                 setGameState(GameState.GAME_OVER);
 
-                Point p1 = default(Point);
-
-                p1 = new Point(0, 0);
-
                 // Scrolls to the origin so the buttons, placed at fixed client coordinates, are
                 // visible.
-                AutoScrollPosition = p1;
+                AutoScrollPosition = new Point(0, 0);
 
                 // get buttons going
                 Controls.Add(playAgainButton);
@@ -763,7 +728,7 @@ public partial class MemGameMainForm : Form
         {
             // looking to pick a tile
 
-            if (whichTile(ref tmp, ref tileCoord) && !layout.isCleared(ref tileCoord) && layout.isCovered(ref tileCoord))
+            if (whichTile(ref p, ref tileCoord) && !layout.isCleared(ref tileCoord) && layout.isCovered(ref tileCoord))
             {
                 // 2 conditions above is added to insure that no clicking
                 // on a tile when it is being shown.  so only if the last
