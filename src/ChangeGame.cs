@@ -93,24 +93,12 @@ public partial class MemGameMainForm : Form
 
         public int numXTiles()
         {
-            decimal f = numXTCntl.Value;
-
-            decimal f1 = f;
-
-            int g = (int)f1;
-
-            return g;
+            return (int)numXTCntl.Value;
         }
 
         public int numYTiles()
         {
-            decimal f = numYTCntl.Value;
-
-            decimal f1 = f;
-
-            int g = (int)f1;
-
-            return g;
+            return (int)numYTCntl.Value;
         }
 
         /// <summary>
@@ -118,9 +106,7 @@ public partial class MemGameMainForm : Form
         /// </summary>
         public bool canceled()
         {
-            bool b = canceled_;
-
-            return b;
+            return canceled_;
         }
     }
     private class AboutBox : Form

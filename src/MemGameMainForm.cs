@@ -86,7 +86,7 @@ public partial class MemGameMainForm : Form
 
     private void actAboutMenuItem(Object pSender, EventArgs pArgs)
     {
-        new MemGameMainForm.AboutBox().ShowDialog();
+        new AboutBox().ShowDialog();
     }
 
     private void actRestartGameMenuItem(Object pSender, EventArgs pArgs)
@@ -96,9 +96,7 @@ public partial class MemGameMainForm : Form
 
     private void actChangeGameMenuItem(Object pSender, EventArgs pArgs)
     {
-        MemGameMainForm.ChangeGame newDim = null;
-
-        newDim = new MemGameMainForm.ChangeGame(layout.numXTiles(), layout.numYTiles());
+        ChangeGame newDim = new ChangeGame(layout.numXTiles(), layout.numYTiles());
 
         newDim.ShowDialog();
 
