@@ -4,17 +4,17 @@ using System.Windows.Forms;
 
 internal class Module
 {
-    public static unsafe void delete(void* p0)
+    public static unsafe void delete(void* block)
     {
-        Marshal.FreeHGlobal((IntPtr)p0);
+        Marshal.FreeHGlobal((IntPtr)block);
     }
 
     /// <summary>
-    /// Raw allocation of p0 bytes used for tile storage; paired with delete.
+    /// Raw allocation of numBytes bytes used for tile storage; paired with delete.
     /// </summary>
-    public static unsafe void* @new(uint p0)
+    public static unsafe void* @new(uint numBytes)
     {
-        return (void*)Marshal.AllocHGlobal((int)p0);
+        return (void*)Marshal.AllocHGlobal((int)numBytes);
     }
 
     public static uint _WinMainCRTStartup()
