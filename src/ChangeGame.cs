@@ -4,7 +4,7 @@ using System.Windows.Forms;
 
 public partial class MemGameMainForm : Form
 {
-    private partial class ChangeGame : Form
+    private class ChangeGame : Form
     {
         // ------------- private data ---------------------
 

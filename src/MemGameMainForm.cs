@@ -5,7 +5,6 @@ using System.Windows.Forms;
 public partial class MemGameMainForm : Form
 {
     public enum GameState
-        : int
     {
         PICK_FIRST_TILE = 0,
         PICK_SECOND_TILE,
@@ -763,7 +762,7 @@ public partial class MemGameMainForm : Form
         g.Dispose();
     }
 
-    public partial class TileLayout
+    public class TileLayout
     {
         public int numXTiles_;
 
