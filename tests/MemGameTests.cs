@@ -95,7 +95,7 @@ public class GameTests
         form.Menu.MenuItems[0].MenuItems[1].PerformClick();
     }
 
-    // ------------- the jobs ---------------------
+    // ------------- the game ---------------------
 
     [Fact]
     public void startShowsCoveredSevenBySixBoard()
